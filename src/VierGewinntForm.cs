@@ -562,9 +562,6 @@ namespace VierGewinnt {
 			}
 			else
 			{
-				// CalcPoints sets isEndGame whenever it meets ZielTogs in a row; each search level
-				// clears it on entry.
-				this.isEndGame = false;
 				// Alle Moeglichkeiten uebertesten
 				for (int row = 0; row < 10; row++) 
 				{
@@ -581,6 +578,10 @@ namespace VierGewinnt {
 
 							// Alpha beta algorithmus:
 							int nextColor = -color;
+							// CalcPoints sets isEndGame whenever it meets ZielTogs in a row; it is
+							// cleared before each move is scored, so a win found in a deeper level
+							// does not end the search of the moves after it.
+							this.isEndGame = false;
 							int bw = BoardWertung(tempBoard, Board.White);
 							int bb = BoardWertung(tempBoard, Board.Black);
 							// White's score minus black's, so positive favours white. At a
