@@ -80,6 +80,18 @@ namespace VierGewinnt.Tests
 		}
 
 		/// <summary>
+		/// Three moves of each side, then the click: from the seventh stone on the computer
+		/// searches three plies, so its reply takes a while.
+		/// </summary>
+		private void ClickWhileGameRuns(int row, int col)
+		{
+			Play(2, 7);
+			Play(5, 5);
+			Play(7, 2);
+			Click(Square(row, col));
+		}
+
+		/// <summary>
 		/// Places stones of one colour, given as "rc" pairs such as "24 34".
 		/// </summary>
 		private static Board Place(Board board, int color, string squares)
@@ -103,11 +115,7 @@ namespace VierGewinnt.Tests
 		[Fact]
 		public void PlayerMove_ClickPlacesWhiteStoneMarksItNewAndHandsTurnToComputer()
 		{
-			Play(2, 7);
-			Play(5, 5);
-			Play(7, 2);
-			// From the seventh stone on the computer searches three plies, so its reply takes a while.
-			Click(Square(6, 8));
+			ClickWhileGameRuns(6, 8);
 			try {
 				Assert.Equal(Board.White, this.Brett.GetSquareContents(6, 8));
 				Assert.True(Square(6, 8).IsNew);
@@ -234,10 +242,7 @@ namespace VierGewinnt.Tests
 		[Fact]
 		public void Beenden_EndsRunningComputerMoveAndClosesWindow()
 		{
-			Play(2, 7);
-			Play(5, 5);
-			Play(7, 2);
-			Click(Square(6, 8));
+			ClickWhileGameRuns(6, 8);
 			Thread compi = CompiThread;
 			Assert.True(compi.IsAlive);
 			Click((Button)Get("btnExit"));
