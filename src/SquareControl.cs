@@ -65,6 +65,9 @@ namespace VierGewinnt
 				{
 					components.Dispose();
 				}
+				pen.Dispose();
+				brush.Dispose();
+				shadowbrush.Dispose();
 			}
 			base.Dispose( disposing );
 		}

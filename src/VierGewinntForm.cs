@@ -34,10 +34,10 @@ namespace VierGewinnt {
 		
 		private static readonly int gameTimerInterval = 25;
 		/// <summary>
-		/// Leaves 64 of headroom below Int32.MaxValue; GetBestMove adds it back for its opening
-		/// bound, and leaf ranks add the board score to it.
+		/// Leaves 128 of headroom below Int32.MaxValue; GetBestMove adds it back for its opening
+		/// bound, and leaf ranks add the board score to it, which lies between -100 and 100.
 		/// </summary>
-		private static int maxWertung = Int32.MaxValue-64;
+		private static int maxWertung = Int32.MaxValue-128;
 		
 		private System.Windows.Forms.Timer gameTimer = new System.Windows.Forms.Timer();
 		private int ZielTogs = 5;
@@ -262,6 +262,7 @@ namespace VierGewinnt {
 		/// </summary>
 		private void NewGame() 
 		{
+			this.KillCompiThread();
 			this.currentColor = Board.White;
 			this.board.SetupNewGame();
 			this.MoveCount = 0;
@@ -469,7 +470,11 @@ namespace VierGewinnt {
 			else
 				this.suchTiefe = 2;
 			ComputerMove bm = this.GetBestMove(this.board);
-			this.MakeMove(bm.row, bm.col);
+			// Der Zug selbst läuft im GUI-Thread; ein neues Spiel seit der Suche verwirft ihn.
+			this.Invoke(new MethodInvoker(delegate {
+				if (this.gameState == GameState.ComputerMove)
+					this.MakeMove(bm.row, bm.col);
+			}));
 		}
 
 		private void KillCompiThread() 
@@ -512,7 +517,7 @@ namespace VierGewinnt {
 		#region Computer Spielzug
 		private ComputerMove GetBestMove(Board board)
 		{
-			int alpha = VierGewinntForm.maxWertung + 64; // gibt es sicher nicht. Sonst ist Feld IsEndGame
+			int alpha = VierGewinntForm.maxWertung + 128; // gibt es sicher nicht. Sonst ist Feld IsEndGame
 			int beta = -alpha;
 			return GetBestMove(board, this.currentColor, 1, alpha, beta);
 		}

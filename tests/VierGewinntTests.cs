@@ -18,7 +18,17 @@ namespace VierGewinnt.Tests
 	public class VierGewinntFormTests
 	{
 		private const BindingFlags Privat = BindingFlags.NonPublic | BindingFlags.Instance;
-		private VierGewinntForm form = new VierGewinntForm();
+		private VierGewinntForm form = NewForm();
+
+		/// <summary>
+		/// Shown as Application.Run shows it; the computer's move comes back to this thread.
+		/// </summary>
+		private static VierGewinntForm NewForm()
+		{
+			VierGewinntForm form = new VierGewinntForm();
+			form.Show();
+			return form;
+		}
 
 		private object Get(string name)
 		{
@@ -71,12 +81,22 @@ namespace VierGewinnt.Tests
 		}
 
 		/// <summary>
+		/// Waits for the computer's thread while handling messages, as the message loop would.
+		/// </summary>
+		private static bool Finish(Thread compi)
+		{
+			for (int i = 0; i < 3000 && !compi.Join(10); i++)
+				Application.DoEvents();
+			return !compi.IsAlive;
+		}
+
+		/// <summary>
 		/// Player's click on (row, col), then waits for the computer's reply.
 		/// </summary>
 		private void Play(int row, int col)
 		{
 			Click(Square(row, col));
-			Assert.True(CompiThread.Join(30000));
+			Assert.True(Finish(CompiThread));
 		}
 
 		/// <summary>
@@ -110,6 +130,7 @@ namespace VierGewinnt.Tests
 			Place(this.Brett, Board.Black, black);
 			Set("MoveCount", (white + " " + black).Split(' ').Length);
 			Set("currentColor", Board.Black);
+			Set("gameState", Enum.Parse(Get("gameState").GetType(), "ComputerMove"));
 		}
 
 		[Fact]
@@ -130,10 +151,14 @@ namespace VierGewinnt.Tests
 		[Fact]
 		public void ComputerMove_RepliesOnItsOwnThreadTowardCentreAndOpensAtFourFour()
 		{
+			// Der Zug selbst landet im GUI-Thread, nur die Suche nicht.
+			int[] displayThread = { 0 };
+			((Panel)Get("TogPanel")).Invalidated += (s, e) => displayThread[0] = Thread.CurrentThread.ManagedThreadId;
 			Click(Square(2, 7));
 			Thread compi = CompiThread;
-			Assert.True(compi.Join(10000));
+			Assert.True(Finish(compi));
 			Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, compi.ManagedThreadId);
+			Assert.Equal(Thread.CurrentThread.ManagedThreadId, displayThread[0]);
 			Assert.Equal(Board.Black, this.Brett.GetSquareContents(3, 6));
 			Assert.True(Square(3, 6).IsNew);
 			Assert.Equal("PlayerMove", State);
@@ -141,7 +166,7 @@ namespace VierGewinnt.Tests
 			// After a win the new game goes on with NextMove, so the computer opens it.
 			Call("NewGame");
 			Call("NextMove");
-			Assert.True(CompiThread.Join(10000));
+			Assert.True(Finish(CompiThread));
 			Assert.Equal(Board.Black, this.Brett.GetSquareContents(4, 4));
 		}
 
@@ -155,8 +180,16 @@ namespace VierGewinnt.Tests
 			Assert.Equal(7, Field(move, "row"));
 			Assert.Equal(5, Field(move, "col"));
 
+			// Black four beside a dead white stone: the win's rank must not overflow to white's side.
+			this.form = NewForm();
+			BlackToMove("00", "01 10 11 35 45 55 65");
+			Set("suchTiefe", 2);
+			move = Call("GetBestMove", this.Brett);
+			Assert.Equal(5, Field(move, "col"));
+			Assert.True(Field(move, "rank") < 0);
+
 			// White four with (1,4) free, while black could make an open four at (6,1) or (6,5).
-			this.form = new VierGewinntForm();
+			this.form = NewForm();
 			BlackToMove("24 34 44 54 35 36", "64 62 63 43");
 			this.form.MakeComputerMove();
 			Assert.Equal(Board.Black, this.Brett.GetSquareContents(1, 4));
@@ -213,13 +246,19 @@ namespace VierGewinnt.Tests
 		public void NeuesSpiel_EmptiesBoardAndTakesLengthFromCheckedButton()
 		{
 			((RadioButton)Get("rb4gew")).Checked = true;
-			Play(2, 7);
+			ClickWhileGameRuns(6, 8);
+			Thread compi = CompiThread;
 			Set("ZielTogs", 5);
 			Click((Button)Get("btnNewGame"));
 			Assert.Equal(4, (int)Get("ZielTogs"));
+			// The search still running stops and does not play into the new game.
+			Assert.False(compi.IsAlive);
+			Application.DoEvents();
 			Assert.Equal(0, (int)Get("MoveCount"));
-			Assert.Equal(Board.Empty, this.Brett.GetSquareContents(2, 7));
-			Assert.Equal(Board.Empty, this.Brett.GetSquareContents(3, 6));
+			for (int r = 0; r < 10; r++) {
+				for (int c = 0; c < 10; c++)
+					Assert.Equal(Board.Empty, this.Brett.GetSquareContents(r, c));
+			}
 			Assert.Equal("PlayerMove", State);
 		}
 
