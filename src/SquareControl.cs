@@ -112,28 +112,26 @@ namespace VierGewinnt
 				// For a 32-pixel square: stone size 25, inset 3 on both axes, shadow offset 2 (25
 				// * 0.11 = 2.75, truncated). The shadow is filled first, shifted down and right,
 				// so the stone covers all of it but a rim.
-				int pieceSize = (int)(this.Width * 0.8);
-				int pieceX = (int)((this.Width - pieceSize)/2.0);
-				int pieceY = (int)(pieceSize * 0.11);
-				int piecewidth = pieceSize;
+				int pieceWidth = (int)(this.Width * 0.8);
+				int pieceX = (int)((this.Width - pieceWidth)/2.0);
+				int shadowOffset = (int)(pieceWidth * 0.11);
 				
-				int pieceheight = (int)(this.Height * 0.8);
-				int pieceW = pieceX;
-				int pieceH = (int)((this.Height - pieceheight)/2.0);
+				int pieceHeight = (int)(this.Height * 0.8);
+				int pieceY = (int)((this.Height - pieceHeight)/2.0);
 
-				e.Graphics.FillEllipse(this.shadowbrush, pieceW+pieceY, pieceH+pieceY, 
-					piecewidth, pieceSize-pieceH+pieceY);
+				e.Graphics.FillEllipse(this.shadowbrush, pieceX+shadowOffset, pieceY+shadowOffset, 
+					pieceWidth, pieceWidth-pieceY+shadowOffset);
 
 				if (Contents == Board.Black)
 					this.brush.Color = Color.Black;
 				else
 					this.brush.Color = Color.White;
 
-				e.Graphics.FillEllipse(this.brush, pieceW, pieceH, piecewidth, pieceheight);
+				e.Graphics.FillEllipse(this.brush, pieceX, pieceY, pieceWidth, pieceHeight);
 				if (IsNew) {
 				  pen.Color = Color.Red;
 				  pen.Width = 2;
-				  e.Graphics.DrawEllipse(this.pen, pieceW, pieceH, piecewidth, pieceheight);
+				  e.Graphics.DrawEllipse(this.pen, pieceX, pieceY, pieceWidth, pieceHeight);
 				}
 			}
 		}
@@ -143,9 +141,9 @@ namespace VierGewinnt
 		/// opaque. Example: the normal background times 1.5 gives (255, 232, 0).
 		/// </summary>
 		private Color AdjustBrightness(Color color, double m) {
-			int r = (int)Math.Max(0, Math.Min(255, Math.Round((double)(color.R) * m)));
-			int g = (int)Math.Max(0, Math.Min(255, Math.Round((double)(color.G) * m)));
-			int b = (int)Math.Max(0, Math.Min(255, Math.Round((double)(color.B) * m)));
+			int r = (int)Math.Max(0, Math.Min(255, Math.Round(color.R * m)));
+			int g = (int)Math.Max(0, Math.Min(255, Math.Round(color.G * m)));
+			int b = (int)Math.Max(0, Math.Min(255, Math.Round(color.B * m)));
 			return Color.FromArgb(r, g, b);
 		}
 		
