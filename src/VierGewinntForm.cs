@@ -539,30 +539,30 @@ namespace VierGewinnt {
 				// Reply to the first stone with its diagonal neighbour one step toward the centre:
 				// (2,7) gives (3,6), and 9 becomes 8 while 0 becomes 1, so the reply stays on the
 				// board.
-				int xxx = 0;
-				int yyy = 0;
-				int xx = 0;
-				int yy = 0;
+				int stoneRow = 0;
+				int stoneCol = 0;
+				int replyRow = 0;
+				int replyCol = 0;
 
 				for (int row = 0; row < 10; row++)
 				{
 					for (int col = 0; col < 10; col++)
 						if (this.board.GetSquareContents(row, col) != Board.Empty)
 						{
-							xxx = row;
-							yyy = col;
+							stoneRow = row;
+							stoneCol = col;
 						}
 				}
-				if (xxx < 5)
-					xx = xxx + 1;
+				if (stoneRow < 5)
+					replyRow = stoneRow + 1;
 				else
-					xx = xxx - 1;
-				if (yyy < 5)
-					yy = yyy + 1;
+					replyRow = stoneRow - 1;
+				if (stoneCol < 5)
+					replyCol = stoneCol + 1;
 				else
-					yy = yyy - 1;
+					replyCol = stoneCol - 1;
 
-				bestMove = new ComputerMove(xx, yy);
+				bestMove = new ComputerMove(replyRow, replyCol);
 				return bestMove;
 			}
 			else
