@@ -410,10 +410,10 @@ namespace VierGewinnt {
 				for (row = 0; row < f; row++)
 				{
 					col = row;
-					int rrr = 10-f+row;
-					if (col < 10 && rrr < 10 && col >= 0 && rrr >= 0)	// Im Brett sitzen
+					int boardRow = 10-f+row;
+					if (col < 10 && boardRow < 10 && col >= 0 && boardRow >= 0)	// Im Brett sitzen
 					{
-						int squareContent = board.GetSquareContents(rrr, col);
+						int squareContent = board.GetSquareContents(boardRow, col);
 						if (squareContent != previousColor) {
 							togs = 1;
 							previousColor = squareContent;
@@ -438,10 +438,10 @@ namespace VierGewinnt {
 				for (row = 0; row <= f; row++)
 				{
 					col = row;
-					int rrr = (row-f) * -1;
-					if (col < 10 && rrr < 10 && col >= 0 && rrr >= 0)	// Im Brett sitzen
+					int boardRow = f-row;
+					if (col < 10 && boardRow < 10 && col >= 0 && boardRow >= 0)	// Im Brett sitzen
 					{
-						int squareContent = board.GetSquareContents(rrr, col);
+						int squareContent = board.GetSquareContents(boardRow, col);
 						if (squareContent != previousColor) {
 							togs = 1;
 							previousColor = squareContent;
@@ -708,10 +708,10 @@ namespace VierGewinnt {
 				for (row = 0; row < f; row++)
 				{
 					col = row;
-					int rrr = 10-f+row;
-					if (col < 10 && rrr < 10 && col >= 0 && rrr >= 0)	// Im Brett sitzen
+					int boardRow = 10-f+row;
+					if (col < 10 && boardRow < 10 && col >= 0 && boardRow >= 0)	// Im Brett sitzen
 					{
-						board2[r] = board.GetSquareContents(rrr, col);
+						board2[r] = board.GetSquareContents(boardRow, col);
 						r++;
 
 					}
@@ -738,10 +738,10 @@ namespace VierGewinnt {
 				for (row = 0; row <= f; row++)
 				{
 					col = row;
-					int rrr = (row-f) * -1;
-					if (col < 10 && rrr < 10 && col >= 0 && rrr >= 0)	// Im Brett sitzen
+					int boardRow = f-row;
+					if (col < 10 && boardRow < 10 && col >= 0 && boardRow >= 0)	// Im Brett sitzen
 					{
-						board2[r] = board.GetSquareContents(rrr, col);
+						board2[r] = board.GetSquareContents(boardRow, col);
 						r++;
 					}
 					else
