@@ -659,19 +659,19 @@ namespace VierGewinnt {
 			// a tie lowers it by one more. Example: two lines scoring 4 give minimalWert 3 and a
 			// result of 97.
 			int calcWert = 0;
-			int[] board2 = new int[9];
+			int[] zeile;
 			// Vertikale Zeilen (Spalten)
 			for (int row = 0;row<10;row++)
 			{
-				board2 = new int[10];
+				zeile = new int[10];
 				int r = 0;
 				for (int col = 0;col<10;col++)
 				{
-					board2[r] = board.GetSquareContents(row, col);
+					zeile[r] = board.GetSquareContents(row, col);
 					r++;
 				}
 				// Spalte ausgewertet -> errechne Wertung für die Spalte
-				calcWert = CalcPoints(board2, color);
+				calcWert = CalcPoints(zeile, color);
 				if (calcWert < minimalWert) 
 					minimalWert = calcWert;
 				else
@@ -681,14 +681,14 @@ namespace VierGewinnt {
 			// horizontal gewinnt?
 			for (int col = 0;col<10;col++)
 			{
-				board2 = new int[10];
+				zeile = new int[10];
 				int r = 0;
 				for (int row = 0;row<10;row++)
 				{
-					board2[r] = board.GetSquareContents(row, col);
+					zeile[r] = board.GetSquareContents(row, col);
 					r++;
 				}
-				calcWert = CalcPoints(board2, color);
+				calcWert = CalcPoints(zeile, color);
 				if (calcWert < minimalWert) 
 					minimalWert = calcWert;
 				else
@@ -701,7 +701,7 @@ namespace VierGewinnt {
 			{
 				int col;
 				int row;
-				board2 = new int[10];
+				zeile = new int[10];
 				int r = 0;
 				// Off-board cells write -2 at the next free slot; a leading one is overwritten by
 				// the first copied cell, and a trailing one ends the scan in CalcPoints.
@@ -711,15 +711,15 @@ namespace VierGewinnt {
 					int boardRow = 10-f+row;
 					if (col < 10 && boardRow < 10 && col >= 0 && boardRow >= 0)	// Im Brett sitzen
 					{
-						board2[r] = board.GetSquareContents(boardRow, col);
+						zeile[r] = board.GetSquareContents(boardRow, col);
 						r++;
 
 					}
 					else
-						board2[r] = -2;
+						zeile[r] = -2;
 				}
 				// Spalte auswerten
-				calcWert = CalcPoints(board2, color);
+				calcWert = CalcPoints(zeile, color);
 				if (calcWert < minimalWert) 
 					minimalWert = calcWert;
 				else
@@ -733,7 +733,7 @@ namespace VierGewinnt {
 			{
 				int col;
 				int row;
-				board2 = new int[10];
+				zeile = new int[10];
 				int r = 0;
 				for (row = 0; row <= f; row++)
 				{
@@ -741,14 +741,14 @@ namespace VierGewinnt {
 					int boardRow = f-row;
 					if (col < 10 && boardRow < 10 && col >= 0 && boardRow >= 0)	// Im Brett sitzen
 					{
-						board2[r] = board.GetSquareContents(boardRow, col);
+						zeile[r] = board.GetSquareContents(boardRow, col);
 						r++;
 					}
 					else
-						board2[r] = -2;
+						zeile[r] = -2;
 				}
 				// Spalte auswerten
-				calcWert = CalcPoints(board2, color);
+				calcWert = CalcPoints(zeile, color);
 				if (calcWert < minimalWert) 
 					minimalWert = calcWert;
 				else
