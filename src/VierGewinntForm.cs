@@ -218,7 +218,7 @@ namespace VierGewinnt {
 																		  this.BrettPanel});
 			this.Name = "VierGewinntForm";
 			this.Text = "X Gewinnt";
-			this.Load += new System.EventHandler(this.Board_Load);
+			this.Load += new System.EventHandler(this.VierGewinntForm_Load);
 			this.groupBox1.ResumeLayout(false);
 			this.ResumeLayout(false);
 
@@ -510,7 +510,7 @@ namespace VierGewinnt {
 			this.NewGame();
 		}
 
-		private void Board_Load(object sender, System.EventArgs e)
+		private void VierGewinntForm_Load(object sender, System.EventArgs e)
 		{	
 		}
 
